@@ -380,7 +380,7 @@ public class CharacterMove : MonoBehaviour, IIsFreezable
             // Wall-jump timer at zero: horizontal speed comes straight from input plus the
             // platform's x velocity, and vertical speed is clamped between
             // -maximumNegativeYSpeedCurrent and maximumPositiveYSpeed.
-            ownRigidbody.velocity = new Vector2(normalizedMovementSpeed * movementSpeed + plattformVelocity.x, Mathf.Clamp(-maximumNegativeYSpeedCurrent, ownRigidbody.velocity.y, maximumPositiveYSpeed));
+            ownRigidbody.velocity = new Vector2(normalizedMovementSpeed * movementSpeed + plattformVelocity.x, Mathf.Clamp(ownRigidbody.velocity.y, -maximumNegativeYSpeedCurrent, maximumPositiveYSpeed));
         }
         else
         {
