@@ -9,10 +9,10 @@ using Xunit;
 /// </summary>
 public static class Scene
 {
-    public static CharacterMove PlayerOnGround(float x = 0f)
+    public static CharacterMove PlayerOnGround(float x = 0f, int health = 5)
     {
         Engine.Clear();
-        Level.Managers();
+        Level.Managers(health);
         Level.Block("Ground", new Vector3(0f, -0.5f), 80f, 1f);
         CharacterMove player = Level.Player(new Vector3(x, 0.5f));
         Engine.Run(2);

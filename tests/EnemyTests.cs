@@ -1,0 +1,117 @@
+using UnityEngine;
+using Xunit;
+
+public class EnemyTests
+{
+    private static BasicEnemyBehaviour BasicEnemy(float playerX, int seed)
+    {
+        Scene.PlayerOnGround(playerX, 20);
+        Random.InitState(seed);
+        GameObject shockwave = Level.Make("Shockwave", Vector3.zero);
+        Level.Box<BoxCollider2D>(shockwave, 1f, 0.5f, true);
+        shockwave.AddComponent<SpriteRenderer>();
+        Level.Set(shockwave.AddComponent<Shockwave>(), "shockwaveSpeed", 6f, "lifeTime", 0.5f, "playerKnockbackVector", new Vector2(5f, 4f), "playerKnockbackTime", 0.3f, "onTouchDamageForPlayer", 1f);
+        shockwave.SetActive(false);
+        Resources.Add("Shockwave", shockwave);
+
+        GameObject enemy = Level.Make("BasicEnemy", new Vector3(5f, 1f));
+        Level.Box<BoxCollider2D>(enemy, 1f, 1f, true);
+        GameObject heavyAttack = Level.Make("HeavyAttack", new Vector3(5f, 0.5f), "Untagged", enemy.transform);
+        heavyAttack.AddComponent<SpriteRenderer>().sprite = new Sprite(new Rect(0, 0, 400, 100));
+        Level.Box<BoxCollider2D>(heavyAttack, 2f, 0.5f, true);
+        KnockBackHeavyAttack knockBack = heavyAttack.AddComponent<KnockBackHeavyAttack>();
+        Level.Set(knockBack, "playerKnockbackVector", new Vector2(6f, 4f), "playerKnockbackTime", 0.3f, "onTouchDamageForPlayer", 2f);
+        heavyAttack.SetActive(false);
+        Level.Make("Attacksounds", new Vector3(5f, 1f), "Untagged", enemy.transform).AddComponent<AudioSource>();
+        GameObject fastAttackObject = Level.Make("FastAttack", new Vector3(5f, 1f), "Untagged", enemy.transform);
+        Level.Box<BoxCollider2D>(fastAttackObject, 1.2f, 1f, true);
+        FastAttack fastAttack = fastAttackObject.AddComponent<FastAttack>();
+        Level.Set(fastAttack, "playerKnockbackDuration", 0.3f, "playerKnockbackVector", new Vector2(-5f, 4f), "fastAttackDamage", 2);
+        fastAttack.enabled = false;
+        BasicEnemyBehaviour basic = enemy.AddComponent<BasicEnemyBehaviour>();
+        Level.Set(basic, "ownAnimator", enemy.AddComponent<Animator>(), "floatTimeIntervall", 1f, "onTouchDamageForPlayer", 1f,
+            "playerKnockbackVector", new Vector2(-5f, 4f), "aggroRange", 6f, "attackRange", 1.5f, "moveSpeed", 2f, "maxDistanceToSpawn", 8f,
+            "playerKnockbackDuration", 0.3f, "fastAttack", fastAttack, "knockBackHeavyAttack", knockBack);
+        Engine.Run(2);
+        return basic;
+    }
+
+    [Fact]
+    public void BasicEnemyIdlesTracksFacesAndAttacksThePlayerInRange()
+    {
+        BasicEnemyBehaviour enemy = BasicEnemy(-10f, 1);
+        Engine.Run(50);
+        Assert.Equal(5f, enemy.transform.position.x);
+        CharacterMove player = Object.FindObjectOfType<CharacterMove>();
+        player.transform.position = new Vector3(9f, 0.5f);
+        Engine.Run(25);
+        Assert.True(enemy.facingRight);
+        Assert.True(enemy.transform.position.x > 5.5f);
+        Assert.True(enemy.GetComponent<Animator>().GetBool("Aggro"));
+        Engine.Run(150);
+        Assert.True(GameManager.Instance.currentHealth < 20);
+    }
+
+    [Fact]
+    public void FastAttackDashesWithItsHitboxOnlyWhileItLasts()
+    {
+        BasicEnemyBehaviour enemy = BasicEnemy(6f, 1);
+        FastAttack fastAttack = enemy.fastAttack;
+        enemy.onTouchDamageForPlayer = 0f;
+        Engine.Run(25);
+        Assert.True(fastAttack.enabled);
+        Assert.Equal(CharacterMove.Playerstate.knockedBack, Object.FindObjectOfType<CharacterMove>().currentPlayerstate);
+        Assert.Equal(18, GameManager.Instance.currentHealth);
+        Engine.Run(40);
+        Assert.False(fastAttack.enabled);
+    }
+
+    [Fact]
+    public void HeavyAttackSendsTwoFadingShockwavesApart()
+    {
+        BasicEnemyBehaviour enemy = BasicEnemy(6f, 2);
+        Engine.Run(52);
+        Shockwave[] shockwaves = Object.FindObjectsOfType<Shockwave>();
+        Assert.Equal(2, shockwaves.Length);
+        float distance = Mathf.Abs(shockwaves[0].transform.position.x - shockwaves[1].transform.position.x);
+        Engine.Run(10);
+        Assert.True(Mathf.Abs(shockwaves[0].transform.position.x - shockwaves[1].transform.position.x) > distance);
+        Assert.True(shockwaves[0].GetComponent<SpriteRenderer>().color.a < 0.9f);
+        Engine.Run(20);
+        Assert.Null(GameObject.Find("Shockwave(Clone)"));
+        Assert.True(GameManager.Instance.currentHealth < 20);
+    }
+
+    [Fact]
+    public void BasicEnemyGoesBackToSpawnPastItsLeash()
+    {
+        BasicEnemyBehaviour enemy = BasicEnemy(9f, 1);
+        Engine.Run(5);
+        enemy.transform.position = new Vector3(14f, 1f);
+        Object.FindObjectOfType<CharacterMove>().transform.position = new Vector3(-10f, 0.5f);
+        Engine.Run(300);
+        Assert.Equal(5f, enemy.transform.position.x);
+    }
+
+    [Fact]
+    public void BasicEnemyTouchHurtsOnceASecondAndNeverADashingPlayer()
+    {
+        BasicEnemyBehaviour enemy = BasicEnemy(-10f, 1);
+        CharacterMove player = Object.FindObjectOfType<CharacterMove>();
+        enemy.aggroRange = 0f;
+        player.currentPlayerstate = CharacterMove.Playerstate.dashing;
+        player.transform.position = new Vector3(5f, 1f);
+        Engine.Run(3);
+        Assert.Equal(20, GameManager.Instance.currentHealth);
+        Engine.Run(30);
+        player.GetComponent<Rigidbody2D>().gravityScale = 0f;
+        player.transform.position = new Vector3(5f, 1f);
+        Engine.Run(2);
+        Assert.Equal(19, GameManager.Instance.currentHealth);
+        player.transform.position = new Vector3(5f, 1f);
+        Engine.Run(20);
+        player.transform.position = new Vector3(5f, 1f);
+        Engine.Run(2);
+        Assert.Equal(19, GameManager.Instance.currentHealth);
+    }
+}
