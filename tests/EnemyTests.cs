@@ -115,3 +115,104 @@ public class EnemyTests
         Assert.Equal(19, GameManager.Instance.currentHealth);
     }
 }
+
+public class FlyingAndRangedEnemyTests
+{
+    private static FlyingEnemyBehaviour FlyingEnemy(float playerX)
+    {
+        Scene.PlayerOnGround(playerX, 20);
+        GameObject enemy = Level.Make("FlyingEnemy", new Vector3(5f, 4f));
+        enemy.layer = 8;
+        enemy.AddComponent<Rigidbody2D>().gravityScale = 0f;
+        Level.Box<BoxCollider2D>(enemy, 0.8f, 0.8f, true);
+        FlyingEnemyBehaviour flying = enemy.AddComponent<FlyingEnemyBehaviour>();
+        Level.Set(flying, "ownAnimator", enemy.AddComponent<Animator>(), "attackSound", enemy.AddComponent<AudioSource>(), "raycastMask", (LayerMask)1,
+            "onTouchDamage", 1, "aggroRange", 6f, "attackRange", 3f, "moveSpeed", 3f, "attackMoveSpeed", 2f, "flightHeight", 2f, "coolDownTime", 1f,
+            "maxDistanceToSpawn", 8f, "playerKnockbackVector", new Vector2(-5f, 4f), "playerKnockbackDuration", 0.3f);
+        return flying;
+    }
+
+    [Fact]
+    public void FlyingEnemySwoopsWhereThePlayerWasThenClimbs()
+    {
+        FlyingEnemyBehaviour enemy = FlyingEnemy(8f);
+        Engine.Run(4);
+        Assert.True(enemy.aggro);
+        Engine.Run(38);
+        Assert.True(enemy.GetComponent<Animator>().GetBool("Attack"));
+        Assert.Equal(new Vector3(8f, 0.5f), enemy.delayedPlayerPos);
+        Engine.Run(25);
+        Assert.Equal(19, GameManager.Instance.currentHealth);
+        float lowest = enemy.transform.position.y;
+        Engine.Run(20);
+        Assert.True(enemy.transform.position.y > lowest + 0.5f);
+    }
+
+    [Fact]
+    public void FlyingEnemyDoesNotSeeThroughAWallAndFliesHomeFromTheGround()
+    {
+        FlyingEnemyBehaviour enemy = FlyingEnemy(8f);
+        Level.Block("Wall", new Vector3(6.5f, 2f), 0.5f, 6f);
+        Engine.Run(40);
+        Assert.False(enemy.aggro);
+        Assert.Equal(new Vector3(5f, 4f), enemy.transform.position);
+
+        enemy.transform.position = new Vector3(5f, 0.2f);
+        Engine.Run(60);
+        Assert.True((enemy.transform.position - new Vector3(5f, 4f)).magnitude < 0.06f);
+    }
+
+    private static RangedEnemyBehaviour Turret(float playerX)
+    {
+        Scene.PlayerOnGround(playerX);
+        GameObject projectile = Level.Make("Projectile", Vector3.zero, "Projectile");
+        projectile.AddComponent<Rigidbody2D>().gravityScale = 0f;
+        Level.Box<CircleCollider2D>(projectile, 0.2f, 0f, true);
+        Engine.Set(projectile.AddComponent<ProjectileScript>(), "projectileSpeed", 8f);
+        projectile.SetActive(false);
+        GameObject turret = Level.Make("Turret", new Vector3(5f, 3f));
+        Level.Box<BoxCollider2D>(turret, 1f, 1f, false);
+        Level.Box<BoxCollider2D>(turret, 1.2f, 1.2f, true);
+        RangedEnemyBehaviour ranged = turret.AddComponent<RangedEnemyBehaviour>();
+        ranged.projectile = projectile;
+        Level.Set(ranged, "ownAnimator", turret.AddComponent<Animator>(), "attackInterval", 1f, "followSpeed", 5f,
+            "playerKnockbackVector", new Vector2(-5f, 3f), "playerKnockbackTime", 0.3f, "onTouchDamageForPlayer", 1f);
+        GameObject tracker = Level.Make("Tracker", turret.transform.position, "Untagged", turret.transform);
+        Level.Box<CircleCollider2D>(tracker, 6f, 0f, true);
+        Engine.Set(tracker.AddComponent<RangedEnemyPlayerTracker>(), "rangedEnemyBehaviour", ranged);
+        Engine.Run(2);
+        return ranged;
+    }
+
+    [Fact]
+    public void TurretAimsAtThePlayerInSightAndItsProjectileHurts()
+    {
+        RangedEnemyBehaviour turret = Turret(8f);
+        Assert.True(turret.playerInSight);
+        Engine.Run(50);
+        Assert.NotNull(turret.shotProjectile);
+        Vector3 aim = turret.shotProjectile.GetComponent<ProjectileScript>().direction;
+        Vector3 toPlayer = (new Vector3(8f, 0.5f) - turret.transform.position).normalized;
+        Assert.True((aim - toPlayer).magnitude < 0.1f);
+        Engine.Run(30);
+        Assert.Equal(4, GameManager.Instance.currentHealth);
+        Assert.Null(GameObject.Find("Projectile(Clone)"));
+    }
+
+    [Fact]
+    public void ProjectileBreaksOnAWallAndTouchingTheTurretKnocksBack()
+    {
+        RangedEnemyBehaviour turret = Turret(8f);
+        Level.Block("Wall", new Vector3(6.5f, 3f), 0.5f, 2f);
+        Engine.Run(80);
+        Assert.Null(GameObject.Find("Projectile(Clone)"));
+        Assert.Equal(5, GameManager.Instance.currentHealth);
+
+        CharacterMove player = Object.FindObjectOfType<CharacterMove>();
+        player.transform.position = new Vector3(4.3f, 2f);
+        Engine.Run(2);
+        Assert.Equal(CharacterMove.Playerstate.knockedBack, player.currentPlayerstate);
+        Assert.Equal(-5f, player.setKnockBackVector.x);
+        Assert.Equal(4, GameManager.Instance.currentHealth);
+    }
+}
