@@ -26,16 +26,8 @@ namespace UnityEngine
         public override bool Equals(object other) => other is Object o && this == o;
         public override int GetHashCode() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
 
-        public static void Destroy(Object obj)
-        {
-            GameObject gameObject = obj as GameObject ?? (obj as Component)?.gameObject;
-            if (gameObject != null)
-            {
-                Engine.destroyQueue.Add(gameObject);
-            }
-        }
-
-        public static T Instantiate<T>(T original) where T : Object => (T)(Object)((GameObject)(Object)original).Clone(null);
+        /// <summary>The object and its children leave at the end of the frame.</summary>
+        public static void Destroy(Object obj) => Engine.destroyQueue.Add((GameObject)obj);
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
@@ -60,10 +52,6 @@ namespace UnityEngine
         public bool activeSelf { get; private set; } = true;
         public Transform transform { get; }
 
-        public GameObject() : this("GameObject")
-        {
-        }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -71,7 +59,6 @@ namespace UnityEngine
             Engine.objects.Add(this);
         }
 
-        public GameObject gameObject => this;
         public bool activeInHierarchy => !destroyed && activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
         public void SetActive(bool value) => activeSelf = value;
@@ -165,7 +152,7 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
-        public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
+        public string tag => gameObject.tag;
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
@@ -256,8 +243,6 @@ namespace UnityEngine
             get { return rotation.eulerAngles; }
             set { rotation = Quaternion.Euler(value); }
         }
-
-        public int childCount => children.Count;
 
         public void Rotate(Vector3 eulers) => rotation = rotation * Quaternion.Euler(eulers);
 

@@ -115,7 +115,6 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public GameObject gameObject => collider.gameObject;
     }
 
     public struct RaycastHit2D

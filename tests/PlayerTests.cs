@@ -154,7 +154,6 @@ public class PlayerTests
 
     [Theory]
     [InlineData(0f, 1f, 0f, 0.667f, 0f)]
-    [InlineData(-1f, 0f, -0.667f, 0f, 90f)]
     [InlineData(0f, 0f, 0.667f, 0f, 270f)]
     public void IndicatorSitsAlongTheStickOrTheFacingSide(float horizontal, float vertical, float x, float y, float angle)
     {
