@@ -17,7 +17,8 @@ public static class Level
         return made;
     }
 
-    public static T Box<T>(GameObject owner, float width, float height, bool trigger) where T : Collider2D
+    /// <summary>A box collider of that size, or a circle collider whose radius is the width.</summary>
+    public static T Shape<T>(GameObject owner, float width, float height, bool trigger) where T : Collider2D
     {
         T collider = owner.AddComponent<T>();
         collider.isTrigger = trigger;
@@ -45,7 +46,7 @@ public static class Level
     {
         GameObject player = Make("Player", position, "Player");
         player.AddComponent<Rigidbody2D>();
-        Box<BoxCollider2D>(player, 0.5f, 1f, false);
+        Shape<BoxCollider2D>(player, 0.5f, 1f, false);
         CharacterMove move = player.AddComponent<CharacterMove>();
         Set(player.AddComponent<CharacterDefense>(), "heavyAttackDamage", 2, "fastAttackDamage", 1, "projectileAttackDamage", 1);
         Make("PlayerControl", position, "Untagged", player.transform).AddComponent<Puppet2D_GlobalControl>().gameObject.AddComponent<Animator>();
@@ -99,12 +100,12 @@ public static class Level
     {
         GameObject weapon = Make("RangedWeapon", Vector3.zero, "RangedWeapon");
         weapon.AddComponent<Rigidbody2D>().gravityScale = 0;
-        Box<CircleCollider2D>(weapon, 0.5f, 0, true).enabled = false;
+        Shape<CircleCollider2D>(weapon, 0.5f, 0, true).enabled = false;
         TimeFreezer freezer = weapon.AddComponent<TimeFreezer>();
         Set(freezer, "timefieldExpansionTime", 1f, "maxDistanceToPlayer", 12f);
         GameObject aimer = Make("TimeFreezeAimer", Vector3.zero);
         aimer.AddComponent<Rigidbody2D>().gravityScale = 0;
-        Box<CircleCollider2D>(aimer, 1f, 0, true);
+        Shape<CircleCollider2D>(aimer, 1f, 0, true);
         Set(aimer.AddComponent<TimeFreezeAimer>(), "radius", 6f);
         GameObject target = Make("TimeFreezeTarget", Vector3.zero);
         target.AddComponent<SpriteRenderer>().enabled = false;
@@ -116,7 +117,7 @@ public static class Level
     public static GameObject Block(string tag, Vector3 center, float width, float height)
     {
         GameObject block = Make(tag, center, tag);
-        Box<BoxCollider2D>(block, width, height, false);
+        Shape<BoxCollider2D>(block, width, height, false);
         block.AddComponent<SpriteRenderer>();
         return block;
     }
@@ -124,7 +125,7 @@ public static class Level
     public static T Trigger<T>(string name, Vector3 center, float width, float height) where T : MonoBehaviour
     {
         GameObject zone = Make(name, center);
-        Box<BoxCollider2D>(zone, width, height, true);
+        Shape<BoxCollider2D>(zone, width, height, true);
         return zone.AddComponent<T>();
     }
 
@@ -152,11 +153,11 @@ public static class Level
     {
         GameObject handle = Make("HandleButtons", buttonCenter);
         GameObject button = Make("PermamentButton", buttonCenter, "Untagged", handle.transform);
-        Box<BoxCollider2D>(button, 1f, 0.3f, true);
+        Shape<BoxCollider2D>(button, 1f, 0.3f, true);
         button.AddComponent<SpriteRenderer>();
         button.AddComponent<PermamentButton>().pressedSprite = new Sprite(new Rect(0, 0, 100, 30));
         GameObject door = Make("Door", doorCenter, "Wall", handle.transform);
-        Box<BoxCollider2D>(door, 0.5f, 3f, false);
+        Shape<BoxCollider2D>(door, 0.5f, 3f, false);
         door.AddComponent<SpriteRenderer>();
         handle.AddComponent<HandleButtons>();
         return door.AddComponent<Door>();
@@ -169,7 +170,7 @@ public static class Level
         Make("WaypointA", from, "Waypoint", route.transform);
         Make("WaypointB", to, "Waypoint", route.transform);
         GameObject platform = Make("Platform", from, "Platform", route.transform);
-        Box<BoxCollider2D>(platform, 2f, 0.5f, false);
+        Shape<BoxCollider2D>(platform, 2f, 0.5f, false);
         MovingPlatform moving = platform.AddComponent<MovingPlatform>();
         Set(moving, "platformMoveSpeed", 2f, "distanceForSound", 10f, "timeFreezerRadiusForInspector", 2f);
         route.AddComponent<Findwaypoints>();

@@ -8,7 +8,7 @@ public class BossTests
     {
         GameObject laser = Level.Make(name, position, "Untagged", parent);
         laser.AddComponent<Animator>();
-        Level.Box<BoxCollider2D>(laser, 0.5f, 6f, true).enabled = false;
+        Level.Shape<BoxCollider2D>(laser, 0.5f, 6f, true).enabled = false;
         Engine.Set(laser.AddComponent<Laser>(), "damage", 2);
         return laser.GetComponent<Laser>();
     }
@@ -25,13 +25,13 @@ public class BossTests
         }
         beams.AddComponent<GatherLasers>();
         GameObject boss = Level.Make("Boss", new Vector3(10f, 1f));
-        Level.Box<BoxCollider2D>(boss, 2f, 2f, true);
+        Level.Shape<BoxCollider2D>(boss, 2f, 2f, true);
         buttons = new PermamentButton[2];
         GameObject[] buttonObjects = new GameObject[2];
         for (int i = 0; i < 2; i++)
         {
             buttonObjects[i] = Level.Make("BossButton", new Vector3(14f + 2f * i, 0.15f), "Untagged", boss.transform);
-            Level.Box<BoxCollider2D>(buttonObjects[i], 1f, 0.3f, true);
+            Level.Shape<BoxCollider2D>(buttonObjects[i], 1f, 0.3f, true);
             buttonObjects[i].AddComponent<SpriteRenderer>();
             buttons[i] = buttonObjects[i].AddComponent<PermamentButton>();
         }

@@ -37,7 +37,7 @@ public class DamageTests
     public void CharacterDefenseTakesEachAttacksOwnDamage(string tag, int health)
     {
         Scene.PlayerOnGround();
-        Level.Box<BoxCollider2D>(Level.Make("Attack", new Vector3(0f, 0.5f), tag), 1f, 1f, true);
+        Level.Shape<BoxCollider2D>(Level.Make("Attack", new Vector3(0f, 0.5f), tag), 1f, 1f, true);
         Engine.Run(1);
         Assert.Equal(health, GameManager.Instance.currentHealth);
     }

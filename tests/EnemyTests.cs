@@ -8,23 +8,23 @@ public class EnemyTests
         Scene.PlayerOnGround(playerX, 20);
         Random.InitState(seed);
         GameObject shockwave = Level.Make("Shockwave", Vector3.zero);
-        Level.Box<BoxCollider2D>(shockwave, 1f, 0.5f, true);
+        Level.Shape<BoxCollider2D>(shockwave, 1f, 0.5f, true);
         shockwave.AddComponent<SpriteRenderer>();
         Level.Set(shockwave.AddComponent<Shockwave>(), "shockwaveSpeed", 6f, "lifeTime", 0.5f, "playerKnockbackVector", new Vector2(5f, 4f), "playerKnockbackTime", 0.3f, "onTouchDamageForPlayer", 1f);
         shockwave.SetActive(false);
         Resources.Add("Shockwave", shockwave);
 
         GameObject enemy = Level.Make("BasicEnemy", new Vector3(5f, 1f));
-        Level.Box<BoxCollider2D>(enemy, 1f, 1f, true);
+        Level.Shape<BoxCollider2D>(enemy, 1f, 1f, true);
         GameObject heavyAttack = Level.Make("HeavyAttack", new Vector3(5f, 0.5f), "Untagged", enemy.transform);
         heavyAttack.AddComponent<SpriteRenderer>().sprite = new Sprite(new Rect(0, 0, 400, 100));
-        Level.Box<BoxCollider2D>(heavyAttack, 2f, 0.5f, true);
+        Level.Shape<BoxCollider2D>(heavyAttack, 2f, 0.5f, true);
         KnockBackHeavyAttack knockBack = heavyAttack.AddComponent<KnockBackHeavyAttack>();
         Level.Set(knockBack, "playerKnockbackVector", new Vector2(6f, 4f), "playerKnockbackTime", 0.3f, "onTouchDamageForPlayer", 2f);
         heavyAttack.SetActive(false);
         Level.Make("Attacksounds", new Vector3(5f, 1f), "Untagged", enemy.transform).AddComponent<AudioSource>();
         GameObject fastAttackObject = Level.Make("FastAttack", new Vector3(5f, 1f), "Untagged", enemy.transform);
-        Level.Box<BoxCollider2D>(fastAttackObject, 1.2f, 1f, true);
+        Level.Shape<BoxCollider2D>(fastAttackObject, 1.2f, 1f, true);
         FastAttack fastAttack = fastAttackObject.AddComponent<FastAttack>();
         Level.Set(fastAttack, "playerKnockbackDuration", 0.3f, "playerKnockbackVector", new Vector2(-5f, 4f), "fastAttackDamage", 2);
         fastAttack.enabled = false;
@@ -124,7 +124,7 @@ public class FlyingAndRangedEnemyTests
         GameObject enemy = Level.Make("FlyingEnemy", new Vector3(5f, 4f));
         enemy.layer = 8;
         enemy.AddComponent<Rigidbody2D>().gravityScale = 0f;
-        Level.Box<BoxCollider2D>(enemy, 0.8f, 0.8f, true);
+        Level.Shape<BoxCollider2D>(enemy, 0.8f, 0.8f, true);
         FlyingEnemyBehaviour flying = enemy.AddComponent<FlyingEnemyBehaviour>();
         Level.Set(flying, "ownAnimator", enemy.AddComponent<Animator>(), "attackSound", enemy.AddComponent<AudioSource>(), "raycastMask", (LayerMask)1,
             "onTouchDamage", 1, "aggroRange", 6f, "attackRange", 3f, "moveSpeed", 3f, "attackMoveSpeed", 2f, "flightHeight", 2f, "coolDownTime", 1f,
@@ -167,18 +167,18 @@ public class FlyingAndRangedEnemyTests
         Scene.PlayerOnGround(playerX);
         GameObject projectile = Level.Make("Projectile", Vector3.zero, "Projectile");
         projectile.AddComponent<Rigidbody2D>().gravityScale = 0f;
-        Level.Box<CircleCollider2D>(projectile, 0.2f, 0f, true);
+        Level.Shape<CircleCollider2D>(projectile, 0.2f, 0f, true);
         Engine.Set(projectile.AddComponent<ProjectileScript>(), "projectileSpeed", 8f);
         projectile.SetActive(false);
         GameObject turret = Level.Make("Turret", new Vector3(5f, 3f));
-        Level.Box<BoxCollider2D>(turret, 1f, 1f, false);
-        Level.Box<BoxCollider2D>(turret, 1.2f, 1.2f, true);
+        Level.Shape<BoxCollider2D>(turret, 1f, 1f, false);
+        Level.Shape<BoxCollider2D>(turret, 1.2f, 1.2f, true);
         RangedEnemyBehaviour ranged = turret.AddComponent<RangedEnemyBehaviour>();
         ranged.projectile = projectile;
         Level.Set(ranged, "ownAnimator", turret.AddComponent<Animator>(), "attackInterval", 1f, "followSpeed", 5f,
             "playerKnockbackVector", new Vector2(-5f, 3f), "playerKnockbackTime", 0.3f, "onTouchDamageForPlayer", 1f);
         GameObject tracker = Level.Make("Tracker", turret.transform.position, "Untagged", turret.transform);
-        Level.Box<CircleCollider2D>(tracker, 6f, 0f, true);
+        Level.Shape<CircleCollider2D>(tracker, 6f, 0f, true);
         Engine.Set(tracker.AddComponent<RangedEnemyPlayerTracker>(), "rangedEnemyBehaviour", ranged);
         Engine.Run(2);
         return ranged;

@@ -81,7 +81,7 @@ public class LevelPartTests
     public void BreakingWallBreaksOnAnyContactWithItsColliderChild()
     {
         BreakingWall wall = Breakable<BreakingWall>(new Vector3(2f, 1.5f), 1f, 3f, out CharacterMove player);
-        Level.Box<BoxCollider2D>(Level.Make("collider", wall.transform.position, "Untagged", wall.transform), 1f, 3f, false);
+        Level.Shape<BoxCollider2D>(Level.Make("collider", wall.transform.position, "Untagged", wall.transform), 1f, 3f, false);
         player.transform.position = new Vector3(1.2f, 1.5f);
         Input.SetAxis("Horizontal", 1f);
         Engine.Run(5);
@@ -98,7 +98,7 @@ public class LevelPartTests
         GameObject camera = Level.MainCamera();
         GameObject rig = Level.Make("BoulderRig", new Vector3(5f, 6f));
         GameObject boulderObject = Level.Make("Boulder", new Vector3(5f, 6f), "Untagged", rig.transform);
-        Level.Box<BoxCollider2D>(boulderObject, 1f, 1f, true);
+        Level.Shape<BoxCollider2D>(boulderObject, 1f, 1f, true);
         SmashingBoulder boulder = boulderObject.AddComponent<SmashingBoulder>();
         boulder.boulderSmashMoveSpeed = 5f;
         boulder.boulderBackMoveSpeed = 2f;
@@ -107,7 +107,7 @@ public class LevelPartTests
         boulder.knockbackVector = new Vector2(-6f, 4f);
         boulder.immunityTime = 1f;
         Level.Make("target", new Vector3(5f, 1f), "Untagged", rig.transform);
-        Level.Box<BoxCollider2D>(Level.Make("Zone", new Vector3(5f, 1f), "Untagged", rig.transform), 2f, 2f, true).gameObject.AddComponent<SmashingBoulderTargetScript>();
+        Level.Shape<BoxCollider2D>(Level.Make("Zone", new Vector3(5f, 1f), "Untagged", rig.transform), 2f, 2f, true).gameObject.AddComponent<SmashingBoulderTargetScript>();
         Engine.Run(2);
         Assert.True(boulder.triggered);
         Engine.Run(60);

@@ -81,7 +81,7 @@ public class PlayerTests
     {
         CharacterMove player = Scene.PlayerOnGround();
         GameObject wall = Level.Block("Wall", new Vector3(2f, 2f), 1f, 4f);
-        Level.Box<BoxCollider2D>(wall, 1.2f, 4f, true);
+        Level.Shape<BoxCollider2D>(wall, 1.2f, 4f, true);
         Scene.Press("Dash", 30);
         Assert.Equal(CharacterMove.Playerstate.normalMovement, player.currentPlayerstate);
         Assert.InRange(player.transform.position.x, 1f, 1.3f);

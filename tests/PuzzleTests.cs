@@ -6,7 +6,7 @@ public class PuzzleTests
     private static T Button<T>(Transform parent, Vector3 position) where T : MonoBehaviour
     {
         GameObject button = Level.Make(typeof(T).Name, position, "Untagged", parent);
-        Level.Box<BoxCollider2D>(button, 1f, 0.3f, true);
+        Level.Shape<BoxCollider2D>(button, 1f, 0.3f, true);
         button.AddComponent<SpriteRenderer>();
         return button.AddComponent<T>();
     }

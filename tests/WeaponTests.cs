@@ -80,7 +80,7 @@ public class WeaponTests
     {
         TimeFreezer weapon = WeaponScene(out CharacterMove player);
         GameObject gravityField = Level.Make("GravityField", new Vector3(2f, 1f), "GravityField");
-        Level.Box<BoxCollider2D>(gravityField, 1f, 1f, true);
+        Level.Shape<BoxCollider2D>(gravityField, 1f, 1f, true);
         gravityField.AddComponent<GravityField>().timeFreezerRadius = 3f;
         Engine.Run(2);
         Scene.Press("FollowPlayerMode", 60);
