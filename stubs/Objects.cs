@@ -172,6 +172,7 @@ namespace UnityEngine
         internal bool awoken;
         internal bool started;
 
+        /// <summary>Components are destroyed only with their object, so an active object means a live one.</summary>
         internal bool live => started && enabled && gameObject.activeInHierarchy;
 
         public Coroutine StartCoroutine(IEnumerator routine)

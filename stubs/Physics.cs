@@ -50,7 +50,7 @@ namespace UnityEngine
             }
         }
 
-        internal bool usable => !destroyed && enabled && gameObject.activeInHierarchy;
+        internal bool usable => enabled && gameObject.activeInHierarchy;
 
         /// <summary>The point of this shape nearest to p.</summary>
         internal Vector2 Closest(Vector2 p)
@@ -279,7 +279,7 @@ namespace UnityEngine
             {
                 foreach (MonoBehaviour behaviour in self.gameObject.components.OfType<MonoBehaviour>().ToArray())
                 {
-                    if (!behaviour.destroyed && behaviour.live)
+                    if (behaviour.live)
                     {
                         behaviour.Send(message, collision ? new Collision2D { collider = other } : other);
                     }
