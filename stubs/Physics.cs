@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine's 2D physics (not the engine): axis-aligned boxes and circles,
-// gravity, push-out from static solids, trigger and collision messages, and queries. Kept plain.
+// Stand-in for the Unity engine's 2D physics (not the engine): axis-aligned boxes and circles
+// (rays meet a box turned about z), gravity, push-out from static solids, trigger and collision
+// messages, layers that ignore each other, and queries. Kept plain.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -128,9 +129,11 @@ namespace UnityEngine
     public static class Physics2D
     {
         internal static readonly HashSet<(int, int)> ignored = new HashSet<(int, int)>();
+        internal static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
         internal static readonly Dictionary<(int, int), (Collider2D, Collider2D, bool)> touching = new Dictionary<(int, int), (Collider2D, Collider2D, bool)>();
 
         private static (int, int) Key(Collider2D a, Collider2D b) => a.id < b.id ? (a.id, b.id) : (b.id, a.id);
+        private static (int, int) Key(int layer1, int layer2) => (Math.Min(layer1, layer2), Math.Max(layer1, layer2));
 
         public static void IgnoreCollision(Collider2D a, Collider2D b, bool ignore = true)
         {
@@ -144,6 +147,22 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The project settings' layer collision matrix: such layers send no messages and don't push.</summary>
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            if (ignore)
+            {
+                ignoredLayers.Add(Key(layer1, layer2));
+            }
+            else
+            {
+                ignoredLayers.Remove(Key(layer1, layer2));
+            }
+        }
+
+        private static bool Apart(Collider2D a, Collider2D b) =>
+            ignored.Contains(Key(a, b)) || ignoredLayers.Contains(Key(a.gameObject.layer, b.gameObject.layer));
+
         public static Collider2D[] OverlapCircleAll(Vector2 point, float radius) =>
             Colliders().Where(c => (c.Closest(point) - point).magnitude <= radius).ToArray();
 
@@ -153,24 +172,27 @@ namespace UnityEngine
             RaycastHit2D nearest = new RaycastHit2D { distance = float.MaxValue };
             foreach (Collider2D collider in Colliders().Where(c => (layerMask & (1 << c.gameObject.layer)) != 0))
             {
-                Vector2 c = collider.center;
+                // A box turns with its transform about z: the ray is taken into the box's own axes.
+                Quaternion turn = collider.radius2D < 0 ? collider.transform.rotation : Quaternion.identity;
+                Quaternion back = new Quaternion(-turn.x, -turn.y, -turn.z, turn.w);
+                Vector2 from = back * (Vector3)(origin - collider.center);
+                Vector2 along = back * (Vector3)direction;
                 Vector2 e = collider.extents;
                 float enter = 0;
                 float exit = distance;
-                Vector2 normal = -direction;
+                Vector2 normal = -along;
                 bool hit = true;
                 for (int axis = 0; axis < 2 && hit; axis++)
                 {
-                    float o = axis == 0 ? origin.x : origin.y;
-                    float d = axis == 0 ? direction.x : direction.y;
-                    float min = (axis == 0 ? c.x - e.x : c.y - e.y);
-                    float max = (axis == 0 ? c.x + e.x : c.y + e.y);
+                    float o = axis == 0 ? from.x : from.y;
+                    float d = axis == 0 ? along.x : along.y;
+                    float max = axis == 0 ? e.x : e.y;
                     if (Math.Abs(d) < 1e-6f)
                     {
-                        hit = o >= min && o <= max;
+                        hit = o >= -max && o <= max;
                         continue;
                     }
-                    float t1 = (min - o) / d;
+                    float t1 = (-max - o) / d;
                     float t2 = (max - o) / d;
                     if (Math.Min(t1, t2) > enter)
                     {
@@ -182,7 +204,7 @@ namespace UnityEngine
                 }
                 if (hit && enter < nearest.distance)
                 {
-                    nearest = new RaycastHit2D { collider = collider, point = origin + direction * enter, normal = normal, distance = enter };
+                    nearest = new RaycastHit2D { collider = collider, point = origin + direction * enter, normal = turn * (Vector3)normal, distance = enter };
                 }
             }
             return nearest.collider == null ? new RaycastHit2D() : nearest;
@@ -203,7 +225,7 @@ namespace UnityEngine
                 body.transform.position += (Vector3)(body.velocity * Time.fixedDeltaTime);
                 foreach (Collider2D own in body.gameObject.components.OfType<Collider2D>().Where(c => c.usable && !c.isTrigger))
                 {
-                    foreach (Collider2D other in colliders.Where(c => !c.isTrigger && c.gameObject != body.gameObject && c.attachedRigidbody == null && !ignored.Contains(Key(own, c))))
+                    foreach (Collider2D other in colliders.Where(c => !c.isTrigger && c.gameObject != body.gameObject && c.attachedRigidbody == null && !Apart(own, c)))
                     {
                         PushOut(body, own, other);
                     }
@@ -220,7 +242,7 @@ namespace UnityEngine
                     Rigidbody2D bodyB = b.attachedRigidbody;
                     bool trigger = a.isTrigger || b.isTrigger;
                     bool paired = trigger ? bodyA != null || bodyB != null : (bodyA == null) != (bodyB == null);
-                    if (paired && a.gameObject != b.gameObject && !ignored.Contains(Key(a, b)) && a.Overlaps(b))
+                    if (paired && a.gameObject != b.gameObject && !Apart(a, b) && a.Overlaps(b))
                     {
                         now[Key(a, b)] = (a, b, trigger);
                     }

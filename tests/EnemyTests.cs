@@ -166,6 +166,7 @@ public class FlyingAndRangedEnemyTests
     {
         Scene.PlayerOnGround(playerX);
         GameObject projectile = Level.Make("Projectile", Vector3.zero, "Projectile");
+        projectile.layer = 9;
         projectile.AddComponent<Rigidbody2D>().gravityScale = 0f;
         Level.Shape<CircleCollider2D>(projectile, 0.2f, 0f, true);
         Engine.Set(projectile.AddComponent<ProjectileScript>(), "projectileSpeed", 8f);
@@ -178,6 +179,8 @@ public class FlyingAndRangedEnemyTests
         Level.Set(ranged, "ownAnimator", turret.AddComponent<Animator>(), "attackInterval", 1f, "followSpeed", 5f,
             "playerKnockbackVector", new Vector2(-5f, 3f), "playerKnockbackTime", 0.3f, "onTouchDamageForPlayer", 1f);
         GameObject tracker = Level.Make("Tracker", turret.transform.position, "Untagged", turret.transform);
+        tracker.layer = 10;
+        Physics2D.IgnoreLayerCollision(9, 10);
         Level.Shape<CircleCollider2D>(tracker, 6f, 0f, true);
         Engine.Set(tracker.AddComponent<RangedEnemyPlayerTracker>(), "rangedEnemyBehaviour", ranged);
         Engine.Run(2);
@@ -197,6 +200,10 @@ public class FlyingAndRangedEnemyTests
         Engine.Run(30);
         Assert.Equal(4, GameManager.Instance.currentHealth);
         Assert.Null(GameObject.Find("Projectile(Clone)"));
+
+        Engine.Run(50);
+        Assert.True(turret.playerInSight);
+        Assert.Equal(3, GameManager.Instance.currentHealth);
     }
 
     [Fact]

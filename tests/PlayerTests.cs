@@ -128,6 +128,22 @@ public class PlayerTests
         Assert.True(player.Body().velocity.x > 5f);
     }
 
+    [Theory]
+    [InlineData(60f, true)]
+    [InlineData(30f, false)]
+    public void ASlopeSteeperThanMaxSlopeStopsThePlayer(float angle, bool stopped)
+    {
+        CharacterMove player = Scene.PlayerOnGround();
+        player.slopeLayerMask = 1 << 9;
+        GameObject ramp = Level.Make("Ramp", new Vector3(3f, 0f));
+        ramp.layer = 9;
+        Level.Shape<BoxCollider2D>(ramp, 4f, 0.2f, true);
+        ramp.transform.eulerAngles = new Vector3(0f, 0f, angle);
+        Input.SetAxis("Horizontal", 1f);
+        Engine.Run(100);
+        Assert.Equal(stopped, player.transform.position.x < 3f);
+    }
+
     [Fact]
     public void CameraFollowsZoomsOutWhileRunningAndMovesToTheBossfightPosition()
     {
