@@ -322,12 +322,10 @@ public class BasicEnemyBehaviour : MonoBehaviour, IIsFreezable
             coolDownTime = 1;
             Vector3 positionToAttack = player.transform.position;
 
-            // This wind-up counts unscaled time, so it still runs out while time is frozen, even
-            // though adjustHeight barely moves.
             while (timeLeft > 0f)
             {
                 adjustHeight(heightDifference);
-                timeLeft -= Time.deltaTime;
+                timeLeft -= Time.deltaTime * timeStopFloatPrivate;
                 yield return null;
             }
             // Resets the float cycle so Float resumes from the lowered attack height without a
@@ -349,7 +347,7 @@ public class BasicEnemyBehaviour : MonoBehaviour, IIsFreezable
                 // adjustHeight changes the height.
                 transform.position -= new Vector3((transform.position - positionToAttack).normalized.x, 0) * Time.deltaTime * 6 * timeStopFloatPrivate;
                 adjustHeight(heightDifference - 0.3f);
-                timeLeft -= Time.deltaTime;
+                timeLeft -= Time.deltaTime * timeStopFloatPrivate;
                 yield return null;
             }
 

@@ -163,7 +163,7 @@ public class Bossfight : MonoBehaviour
         yield return new WaitForSeconds(timeBetweenAttacks);
         // The switch to phase 2 is checked only between attacks, so a hit takes effect after the
         // current pattern ends.
-        if (bossLife == 2 && bossPhase == 1)
+        if (bossLife <= 2 && bossPhase == 1)
         {
             bossPhase = 2;
         }

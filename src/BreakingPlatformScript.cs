@@ -27,11 +27,10 @@ public class BreakingPlatformScript : MonoBehaviour,IIsFreezable
     }
     void OnCollisionEnter2D(Collision2D collision)
     {
-        if (collision.collider.gameObject.tag == "Player" && moveScript.grounded)
+        if (collision.collider.gameObject.tag == "Player" && moveScript.grounded && vanishRoutine == null)
         {            
-            // Fires only while the player is grounded. Each qualifying contact starts another
-            // coroutine, since vanishRoutine is never assigned.
-            StartCoroutine(PlatformVanishCoroutine(vanishTime, rechargeTime));
+            // Fires only while the player is grounded, and not again until the platform is back.
+            vanishRoutine = StartCoroutine(PlatformVanishCoroutine(vanishTime, rechargeTime));
 
         }
     }
@@ -56,5 +55,6 @@ public class BreakingPlatformScript : MonoBehaviour,IIsFreezable
         yield return new WaitForSeconds(recharge);        
         gameObject.GetComponent<BoxCollider2D>().enabled = true;
         gameObject.GetComponent<SpriteRenderer>().enabled = true;
+        vanishRoutine = null;
     }
 }

@@ -27,9 +27,9 @@ public class BreakingWall : MonoBehaviour, IIsFreezable
     void OnCollisionEnter2D(Collision2D collision)
     {
         // Unlike the platform, any player contact counts, grounded or not.
-        if (collision.collider.gameObject.tag == "Player" )
+        if (collision.collider.gameObject.tag == "Player" && vanishRoutine == null)
         {            
-            StartCoroutine(PlatformVanishCoroutine(vanishTime, rechargeTime));
+            vanishRoutine = StartCoroutine(PlatformVanishCoroutine(vanishTime, rechargeTime));
 
         }
     }
@@ -54,5 +54,6 @@ public class BreakingWall : MonoBehaviour, IIsFreezable
         gameObject.GetComponent<BoxCollider2D>().enabled = true;
         gameObject.GetComponent<SpriteRenderer>().enabled = true;
         gameObject.transform.Find("collider").GetComponent<BoxCollider2D>().enabled = true;
+        vanishRoutine = null;
     }
 }

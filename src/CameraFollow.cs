@@ -119,7 +119,7 @@ public class CameraFollow : MonoBehaviour
 			ownCamera.orthographicSize += Time.deltaTime * 1f;
 			if((transform.position - bossfightPosition).magnitude > 0.1f)
 			{
-				transform.position -= (transform.position - bossfightPosition).normalized * Time.deltaTime * 8f;
+				transform.position = Vector3.MoveTowards(transform.position, bossfightPosition, Time.deltaTime * 8f);
 			}
 			yield return null;
 		}

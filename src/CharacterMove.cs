@@ -507,7 +507,6 @@ public class CharacterMove : MonoBehaviour, IIsFreezable
                             // made while rising.
                             if (ownRigidbody.velocity.y <= 0 && aerialTime > 0.25f)
                             {
-                                aerialTime = 0;
                                 jumpDustReady = false;
                                 PlayStepSound();
                                 jumpDust.transform.position = transform.position - new Vector3(0, 0.3f, 0);
@@ -523,6 +522,7 @@ public class CharacterMove : MonoBehaviour, IIsFreezable
                             }
 
                         }
+                        aerialTime = 0;
                         return true;
                     }
                 }
@@ -867,6 +867,7 @@ public class CharacterMove : MonoBehaviour, IIsFreezable
         {
             ownRigidbody.velocity = knockBackVector;
         }
+        knockBackVector = ownRigidbody.velocity;
 
         while (timeLeft > 0)
         {

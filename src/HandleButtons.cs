@@ -14,7 +14,10 @@ public class HandleButtons : MonoBehaviour
     void Start()
     {
         ButtonScriptArray = gameObject.GetComponentsInChildren<IButton>();
-        relatedDoor = gameObject.GetComponentInChildren<Door>();
+        if (relatedDoor == null)
+        {
+            relatedDoor = gameObject.GetComponentInChildren<Door>();
+        }
     }
 
     // Update is called once per frame

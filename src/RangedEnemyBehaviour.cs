@@ -168,14 +168,14 @@ public class RangedEnemyBehaviour : MonoBehaviour, IIsFreezable
                 playerMovementScript.currentPlayerstate = CharacterMove.Playerstate.knockedBack;
                 float directionRight;
                 // The sign pushes the player away from the turret: a positive difference means the
-                // player is on the left.
+                // player is on the left, so the push goes left.
                 if (transform.position.x - player.transform.position.x > 0f)
                 {
-                    directionRight = 1;
+                    directionRight = -1;
                 }
                 else
                 {
-                    directionRight = -1;
+                    directionRight = 1;
                 }
 
                 playerMovementScript.setKnockBackVector = new Vector2(playerKnockbackVector.x * directionRight, playerKnockbackVector.y);

@@ -59,7 +59,7 @@ public class SmashingBoulder : MonoBehaviour, IIsFreezable
 
         // On arrival it plays the sound, shakes the camera and switches to returning. The 0.15
         // tolerance must exceed one frame's step at smash speed.
-        if ((gameObject.transform.parent.transform.position - targetPosition).magnitude <= 0.15f)
+        if (!overriding && (gameObject.transform.parent.transform.position - targetPosition).magnitude <= 0.15f)
         {
             Singleton<AudioManager>.Instance.smashingBoulder.Play();
             cameraShatter.shatterNow = true;

@@ -123,9 +123,7 @@ public class TimeFreezer : MonoBehaviour {
         // Growth phase: it lasts timefieldExpansionTime seconds or until energy runs out. Scale
         // goes from 1x to about (time*radius+1)x; for example, 2 seconds with radius 3 reaches 7x.
         while (timeLeft <= timefieldExpansionTime && GameManager.Instance.currentTimestopEnergy > 0) {
-            // The volume step is per frame, not per second, so the fade speed depends on the frame
-            // rate.
-            Singleton<AudioManager>.Instance.weaponActive.volume += 1 / timefieldExpansionTime;
+            Singleton<AudioManager>.Instance.weaponActive.volume += Time.deltaTime / timefieldExpansionTime;
             timeLeft += Time.deltaTime;
             GameManager.Instance.currentTimestopEnergy -= Time.deltaTime;
             transform.localScale = originalLocalScale * (timeLeft * timefieldMaximumRange + 1);
@@ -146,7 +144,7 @@ public class TimeFreezer : MonoBehaviour {
         Singleton<AudioManager>.Instance.weaponIdle.Play();
         // Shrinks over the same elapsed time it grew, so a growth cut short also shrinks quickly.
         while (timeLeft >= 0) {
-            Singleton<AudioManager>.Instance.weaponActive.volume -= 1 / timefieldExpansionTime;
+            Singleton<AudioManager>.Instance.weaponActive.volume -= Time.deltaTime / timefieldExpansionTime;
             timeLeft -= Time.deltaTime;
             transform.localScale = originalLocalScale * (timeLeft * timefieldMaximumRange + 1);
             yield return null;

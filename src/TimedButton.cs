@@ -74,6 +74,7 @@ public class TimedButton : MonoBehaviour, IIsFreezable, IButton
     IEnumerator ButtonPressTimeCoroutine()
     {
         buttonPressedPrivate = true;
+        gameObject.GetComponent<SpriteRenderer>().sprite = pressedSprite;
         Singleton<AudioManager>.Instance.pressurePlate.Play();
         float timeLeft = pressedTime;
         while (timeLeft > 0)

@@ -62,6 +62,11 @@ public class EnemyTests
         Assert.True(fastAttack.enabled);
         Assert.Equal(CharacterMove.Playerstate.knockedBack, Object.FindObjectOfType<CharacterMove>().currentPlayerstate);
         Assert.Equal(18, GameManager.Instance.currentHealth);
+        enemy.timeStopFloat = 0f;
+        Engine.Run(40);
+        enemy.timeStopFloat = 1f;
+        Engine.Run(10);
+        Assert.True(fastAttack.enabled);
         Engine.Run(40);
         Assert.False(fastAttack.enabled);
     }
@@ -177,7 +182,7 @@ public class FlyingAndRangedEnemyTests
         RangedEnemyBehaviour ranged = turret.AddComponent<RangedEnemyBehaviour>();
         ranged.projectile = projectile;
         Level.Set(ranged, "ownAnimator", turret.AddComponent<Animator>(), "attackInterval", 1f, "followSpeed", 5f,
-            "playerKnockbackVector", new Vector2(-5f, 3f), "playerKnockbackTime", 0.3f, "onTouchDamageForPlayer", 1f);
+            "playerKnockbackVector", new Vector2(5f, 3f), "playerKnockbackTime", 0.3f, "onTouchDamageForPlayer", 1f);
         GameObject tracker = Level.Make("Tracker", turret.transform.position, "Untagged", turret.transform);
         tracker.layer = 10;
         Physics2D.IgnoreLayerCollision(9, 10);

@@ -110,10 +110,17 @@ public class LevelPartTests
         Level.Shape<BoxCollider2D>(Level.Make("Zone", new Vector3(5f, 1f), "Untagged", rig.transform), 2f, 2f, true).gameObject.AddComponent<SmashingBoulderTargetScript>();
         Engine.Run(2);
         Assert.True(boulder.triggered);
-        Engine.Run(60);
+        while (!boulder.overriding)
+        {
+            Engine.Run(1);
+        }
+        AudioSource smash = Singleton<AudioManager>.Instance.smashingBoulder;
+        Assert.True(smash.isPlaying);
+        smash.Stop();
+        Engine.Run(10);
+        Assert.False(smash.isPlaying);
         Assert.Equal(3, GameManager.Instance.currentHealth);
         Assert.True(player.transform.position.x < 4.3f);
-        Assert.True(Singleton<AudioManager>.Instance.smashingBoulder.isPlaying);
         Assert.True(boulder.overriding);
         Assert.False(camera.GetComponent<CameraShatter>().shatterNow);
         Engine.Run(150);

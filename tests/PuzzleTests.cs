@@ -39,9 +39,8 @@ public class PuzzleTests
         TimedButton timed = Button<TimedButton>(handle.transform, new Vector3(10f, 0.15f));
         Engine.Set(timed, "pressedTime", 1f);
         GameObject doorObject = Level.Block("Wall", new Vector3(30f, 1.5f), 0.5f, 3f);
-        doorObject.transform.SetParent(handle.transform);
         Door door = doorObject.AddComponent<Door>();
-        handle.AddComponent<HandleButtons>();
+        Engine.Set(handle.AddComponent<HandleButtons>(), "relatedDoor", door);
         Engine.Run(3);
         Assert.True(pressure.buttonPressed);
         Assert.False(door.doorOpen);
@@ -76,6 +75,12 @@ public class PuzzleTests
         pressure.timeStopFloat = 1f;
         Engine.Run(1);
         Assert.True(pressure.buttonPressed);
+
+        timed.pressedSprite = new Sprite(new Rect(0, 0, 100, 30));
+        player.transform.position = new Vector3(0f, 0.5f);
+        Engine.Run(60);
+        Assert.True(timed.buttonPressed);
+        Assert.Same(timed.pressedSprite, timed.GetComponent<SpriteRenderer>().sprite);
     }
 
     private static Rotate Rotator(Transform parent, float x, int startIndicator)
