@@ -27,14 +27,14 @@ public class BasicEnemyBehaviour : MonoBehaviour, IIsFreezable
         overriding,
     }
 
-    private UnityEngine.Coroutine attackCoroutine;
-    private UnityEngine.Coroutine overrideCoroutine;
-    private UnityEngine.Coroutine loseHealthOnTouchCoroutine;
-    private UnityEngine.Coroutine stunCoroutine;
-    private UnityEngine.Coroutine adjustHeightCoroutine;
+    private Coroutine attackCoroutine;
+    private Coroutine overrideCoroutine;
+    private Coroutine loseHealthOnTouchCoroutine;
+    private Coroutine stunCoroutine;
+    private Coroutine adjustHeightCoroutine;
 
 
-    [HeaderAttribute("Variables need to be set before Launch")]
+    [Header("Variables need to be set before Launch")]
 
     [SerializeField] private float timeFreezerRadiusForInspector;
     [SerializeField] private float floatHeight;
@@ -76,7 +76,7 @@ public class BasicEnemyBehaviour : MonoBehaviour, IIsFreezable
     public float timeStopFloat { get => timeStopFloatPrivate; set => timeStopFloatPrivate = value; }
 
     // Variables that have to be public but aren't interesting for inspector
-    [HeaderAttribute("Stuff, that has to be public, don't change those")]
+    [Header("Stuff, that has to be public, don't change those")]
     public float startingXScale;
     public float currentDistanceToSpawn;
     public Vector2 enemySpawnPoint;
@@ -193,7 +193,7 @@ public class BasicEnemyBehaviour : MonoBehaviour, IIsFreezable
         {
             // Random.Range with int bounds excludes the maximum, so this gives 0 or 1, i.e. one of
             // the two attacks.
-            Attacks type = (Attacks)UnityEngine.Random.Range(0, 2);
+            Attacks type = (Attacks)Random.Range(0, 2);
 
             if (type == Attacks.fastAttack)
             {

@@ -8,14 +8,14 @@ using UnityEngine;
 /// </summary>
 public class Bossfight : MonoBehaviour
 {
-    [HeaderAttribute("Variables, that need to be set before launch")]
+    [Header("Variables, that need to be set before launch")]
     [SerializeField] private float startWaitTime;
     [SerializeField] private float timeBetweenAttacks;
     [SerializeField] private float laserIntervallPhase1;
     [SerializeField] private float laserIntervallPhase2;
     [SerializeField] private float timeToPressButtons;
 
-    [HeaderAttribute("Stuff, that has to be public, don't change those")]
+    [Header("Stuff, that has to be public, don't change those")]
     public bool startBossfight;
     private int bossPhase = 0;
     /// <summary>

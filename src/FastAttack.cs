@@ -7,7 +7,7 @@ using System.Collections;
 /// </summary>
 public class FastAttack : MonoBehaviour
 {
-    [HeaderAttribute("Variables need to be set before Launch")]
+    [Header("Variables need to be set before Launch")]
     [SerializeField] private float playerKnockbackDuration;
     [SerializeField] private Vector2 playerKnockbackVector;
     [SerializeField] private int fastAttackDamage;
