@@ -478,14 +478,14 @@ public class CharacterMove : MonoBehaviour, IIsFreezable
     {
         foreach (Transform point in groundPoints)
         {
-            //GetComponents all object colliders (thus groundColliders) in a circle around ground points
+            //Gets all object colliders (thus groundColliders) in a circle around ground points
             colliders = Physics2D.OverlapCircleAll(point.position, pointRadius);
 
             
 
             for (int i = 0; i < colliders.Length; i++)
             {
-                //Checks if the GetComponented objects are not the player and if they are ground or plattforms,
+                //Checks if the found objects are not the player and if they are ground or plattforms,
                 if (colliders[i].gameObject != gameObject)
                 {
                     if ((colliders[i].gameObject.tag == "Ground" ||  colliders[i].gameObject.tag == "Platform" ))
@@ -545,11 +545,11 @@ public class CharacterMove : MonoBehaviour, IIsFreezable
         {
             foreach (Transform point in wallPointsRight)
             {
-                //GetComponents all object colliders (thus groundColliders) in a circle around ground points
+                //Gets all object colliders (thus groundColliders) in a circle around ground points
                 Collider2D[] colliders = Physics2D.OverlapCircleAll(point.position, pointRadius);
                 for (int i = 0; i < colliders.Length; i++)
                 {
-                    //Checks if the GetComponented objects are not the player and if they are ground,
+                    //Checks if the found objects are not the player and if they are ground,
                     if (colliders[i].gameObject != gameObject && colliders[i].gameObject.tag == "Wall")
                     {
                         return true;
@@ -562,11 +562,11 @@ public class CharacterMove : MonoBehaviour, IIsFreezable
         {
             foreach (Transform point in wallPointsLeft)
             {
-                //GetComponents all object colliders (thus groundColliders) in a circle around ground points
+                //Gets all object colliders (thus groundColliders) in a circle around ground points
                 Collider2D[] colliders = Physics2D.OverlapCircleAll(point.position, pointRadius);
                 for (int i = 0; i < colliders.Length; i++)
                 {
-                    //Checks if the GetComponented objects are not the player and if they are ground,
+                    //Checks if the found objects are not the player and if they are ground,
                     if (colliders[i].gameObject != gameObject && colliders[i].gameObject.tag == "Wall")
                     {
                         return true;
@@ -653,9 +653,6 @@ public class CharacterMove : MonoBehaviour, IIsFreezable
                 ControlStickInput = Vector2.left;
             }
         }
-        // Here dashAngle is only computed. Nothing in the code below reads it.
-        float dashAngle = (Mathf.Atan2(ControlStickInput.y, ControlStickInput.x)* Mathf.Rad2Deg) - 90f;
-
         ownRigidbody.velocity = ControlStickInput * dashSpeed;
         Vector2 dir = ControlStickInput;
 
@@ -854,15 +851,15 @@ public class CharacterMove : MonoBehaviour, IIsFreezable
         verticalSpeedWhileAimingCoroutine = null;
     }
 
-    public IEnumerator KnockedBackCoroutine(float knockbkackTime, Vector2 knockBackVector)
+    public IEnumerator KnockedBackCoroutine(float knockBackTime, Vector2 knockBackVector)
     {
         ownAnimator.SetBool("KnockedBack", true);
         gliding = false;
         wallRelease = true;
 
-        float timeLeft = knockbkackTime;
+        float timeLeft = knockBackTime;
         // A zero vector keeps the current velocity. The x part then decays linearly toward zero
-        // over knockbkackTime.
+        // over knockBackTime.
         if (knockBackVector != Vector2.zero)
         {
             ownRigidbody.velocity = knockBackVector;
@@ -873,7 +870,7 @@ public class CharacterMove : MonoBehaviour, IIsFreezable
         {
             timeLeft -= Time.deltaTime;
 
-            ownRigidbody.velocity = new Vector2(knockBackVector.x * (timeLeft / knockbkackTime), ownRigidbody.velocity.y);
+            ownRigidbody.velocity = new Vector2(knockBackVector.x * (timeLeft / knockBackTime), ownRigidbody.velocity.y);
 
             yield return null;
         }
