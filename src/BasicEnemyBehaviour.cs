@@ -418,19 +418,19 @@ public class BasicEnemyBehaviour : MonoBehaviour, IIsFreezable
         }
         // Example with coolDownTime 2: counts from 2.4 down to 2 before tracking resumes, then on
         // to 0 before another attack may start.
-        float timeLeft1 = coolDownTime + 0.4f;
-        while (timeLeft1 > coolDownTime)
+        float coolDownTimeLeft = coolDownTime + 0.4f;
+        while (coolDownTimeLeft > coolDownTime)
         {
-            timeLeft1 -= Time.deltaTime * timeStopFloatPrivate;
+            coolDownTimeLeft -= Time.deltaTime * timeStopFloatPrivate;
             yield return null;
         }
 
         // Tracking resumes while attackCoroutine is still set, so TrackPlayer cannot switch back
         // to attacking until the handle is cleared.
         currentEnemyState = EnemyState.tracking;
-        while (timeLeft1 > 0f)
+        while (coolDownTimeLeft > 0f)
         {
-            timeLeft1 -= Time.deltaTime * timeStopFloatPrivate;
+            coolDownTimeLeft -= Time.deltaTime * timeStopFloatPrivate;
             adjustHeight(heightDifference);
             yield return null;
         }

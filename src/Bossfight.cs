@@ -120,15 +120,15 @@ public class Bossfight : MonoBehaviour
                 {
                     // The int upper bound is exclusive, so the last laser is never chosen
                     // directly. The paired index ±6 assumes at least 12 lasers.
-                    int random2 = Random.Range(0, verticalLasers.Length - 1);
-                    verticalLasers[random2].activate = true;
-                    if (random2 >= 6)
+                    int laserIndex = Random.Range(0, verticalLasers.Length - 1);
+                    verticalLasers[laserIndex].activate = true;
+                    if (laserIndex >= 6)
                     {
-                        verticalLasers[random2 - 6].activate = true;
+                        verticalLasers[laserIndex - 6].activate = true;
                     }
                     else
                     {
-                        verticalLasers[random2 + 6].activate = true;
+                        verticalLasers[laserIndex + 6].activate = true;
                     }
                     yield return new WaitForSeconds(laserIntervall * 1.5f);
                 }

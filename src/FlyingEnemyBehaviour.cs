@@ -59,7 +59,7 @@ public class FlyingEnemyBehaviour : MonoBehaviour, IIsFreezable
     [SerializeField] EnemyState currentEnemyState;
     private Rigidbody2D ownRigidbody;
 
-    private bool playerInsSight;
+    private bool playerInSight;
     public bool aggro;
     public float distanceToPlayer;
 
@@ -136,7 +136,7 @@ public class FlyingEnemyBehaviour : MonoBehaviour, IIsFreezable
 
         PlayerInSight();
         // Aggro is forced off while returning to spawn, even with the player close and in sight.
-        if (distanceToPlayer < aggroRange && playerInsSight && currentEnemyState != EnemyState.overriding)
+        if (distanceToPlayer < aggroRange && playerInSight && currentEnemyState != EnemyState.overriding)
         {
             aggro = true;
         }
@@ -163,7 +163,7 @@ public class FlyingEnemyBehaviour : MonoBehaviour, IIsFreezable
     /// </summary>
     private void TrackPlayer()
     {
-        if (currentDistanceToSpawn <= maxDistanceToSpawn && playerInsSight)
+        if (currentDistanceToSpawn <= maxDistanceToSpawn && playerInSight)
         {
             if (distanceToPlayer >= aggroRange)
             {
@@ -249,7 +249,7 @@ public class FlyingEnemyBehaviour : MonoBehaviour, IIsFreezable
         // Only at the spawn point can the enemy start tracking; anywhere else it heads home first.
         if((new Vector2(transform.position.x, transform.position.y) - enemySpawnPoint).magnitude < 0.1f)
         {
-            if (distanceToPlayer <= aggroRange && playerInsSight)
+            if (distanceToPlayer <= aggroRange && playerInSight)
             {
                 currentEnemyState = EnemyState.tracking;
             }
@@ -392,11 +392,11 @@ public class FlyingEnemyBehaviour : MonoBehaviour, IIsFreezable
             // between blocks sight.
             if (target.collider != null && target.collider.tag == "Player")
             {
-                playerInsSight = true;
+                playerInSight = true;
             }
             else
             {
-                playerInsSight = false;
+                playerInSight = false;
             }
         }
         

@@ -163,9 +163,9 @@ public class TimeFreezer : MonoBehaviour {
     IEnumerator ChangeOffsetVector() {
         // Random jitter gives an x offset in [-1.05, 0.05] and a y offset in [-0.75, 0.45],
         // changed every 0.5 to 2 seconds.
-        float min = Random.Range(-0.6f, 0.5f);
-        float min2 = Random.Range(-1.2f, 0);
-        offsetVector = new Vector3(-0.45f + min, 0.45f + min2 , 0);
+        float xJitter = Random.Range(-0.6f, 0.5f);
+        float yJitter = Random.Range(-1.2f, 0);
+        offsetVector = new Vector3(-0.45f + xJitter, 0.45f + yJitter , 0);
         yield return new WaitForSeconds(Random.Range(0.5f, 2));
         StartCoroutine(ChangeOffsetVector());
     }
