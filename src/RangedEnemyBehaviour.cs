@@ -31,7 +31,6 @@ public class RangedEnemyBehaviour : MonoBehaviour, IIsFreezable
 
     GameObject player;
     public GameObject projectile;
-    CharacterMove movescript;
     Transform playerPosition;
     CharacterMove playerMovementScript;
     [SerializeField] Animator ownAnimator;
@@ -61,7 +60,6 @@ public class RangedEnemyBehaviour : MonoBehaviour, IIsFreezable
         player = GameObject.FindGameObjectWithTag("Player");
         playerMovementScript = player.GetComponent<CharacterMove>();
         playerPosition = player.GetComponent<Transform>();
-        movescript = player.GetComponent<CharacterMove>();
         currentEnemyState = EnemyState.idle;
         enemyStartingYPosition = transform.position.y;
     }
@@ -89,7 +87,7 @@ public class RangedEnemyBehaviour : MonoBehaviour, IIsFreezable
     public void IgnorePlayerHitbox()
     {
 
-        if (movescript.currentPlayerstate == CharacterMove.Playerstate.dashing)
+        if (playerMovementScript.currentPlayerstate == CharacterMove.Playerstate.dashing)
         {
 
             Physics2D.IgnoreCollision(player.GetComponent<BoxCollider2D>(), this.gameObject.GetComponent<BoxCollider2D>(), true);
@@ -163,7 +161,7 @@ public class RangedEnemyBehaviour : MonoBehaviour, IIsFreezable
     {
         if (col.gameObject.tag == "Player")
         {
-            if (movescript.currentPlayerstate != CharacterMove.Playerstate.dashing)
+            if (playerMovementScript.currentPlayerstate != CharacterMove.Playerstate.dashing)
             {
                 playerMovementScript.currentPlayerstate = CharacterMove.Playerstate.knockedBack;
                 float directionRight;
