@@ -21,7 +21,7 @@ public class ScaleStuntimeShowcase : MonoBehaviour
     /// </summary>
     public IEnumerator ScaleCoroutine(float stunTime)
     {
-        transform.localScale = new Vector3(0.5f, 1, 1);
+        transform.localScale = originalScale;
         float timeLeft = stunTime;
         while(timeLeft > 0)
         {
