@@ -31,7 +31,7 @@ public class IndicatorScript : MonoBehaviour {
         }
             // Atan2 gives the angle from +x; subtracting 90 makes the sprite's up axis point along
             // the aim. Right gives -90, up gives 0.
-            indicatorAngle = Mathf.Atan2(controlStickInput.y, controlStickInput.x) * 180 / Mathf.PI - 90;
+            indicatorAngle = Mathf.Atan2(controlStickInput.y, controlStickInput.x) * Mathf.Rad2Deg - 90;
             transform.position = player.transform.position  + controlStickInput / 1.5f;
             transform.rotation = Quaternion.AngleAxis(indicatorAngle, Vector3.forward);
         }
