@@ -69,7 +69,6 @@ public class CharacterMove : MonoBehaviour, IIsFreezable
     public  GameObject currentGround;
     [SerializeField] Transform[] groundPoints;
     public bool grounded = false;
-    float slope = 0f;
     Coroutine glidingCoroutine;
     public bool gliding = false;
     bool wallRelease;
@@ -1067,9 +1066,7 @@ public class CharacterMove : MonoBehaviour, IIsFreezable
 
         if (slopeHit.collider != null)
         {
-            slope = Mathf.Abs(slopeHit.normal.x / slopeHit.normal.y);
-                 
-            return slope;
+            return Mathf.Abs(slopeHit.normal.x / slopeHit.normal.y);
         }
         return 0;
     }
